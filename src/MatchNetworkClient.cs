@@ -1,0 +1,141 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// TCP link to the match server, read once per frame on the main thread. Outgoing messages end with
+/// '&gt;'.
+/// </summary>
+public class MatchNetworkClient : MonoBehaviour
+{
+	public string hostserver;
+	public int hostport;
+
+	public MyGameManager gm;
+
+	private Socket clientSocket;
+	public bool connected = false;
+
+	private byte[] receiveBuffer = new byte[4096];
+
+	// Use this for initialization
+	void Start ()
+	{
+        SetupClient();
+	}
+
+	private string[] SplitMessages(string msg)
+	{
+		string[] splitmsg = msg.Split(new string[] { ">" }, StringSplitOptions.RemoveEmptyEntries);
+        return splitmsg;
+
+	}
+	// Update is called once per frame
+	void Update ()
+	{
+		if (!connected)
+		{
+			Debug.Log("CLIENT DISCINNECTED");
+			return;
+		}
+        string message = string.Empty;
+
+        try
+        {
+			// Blocks for up to the 300 ms ReceiveTimeout. A timeout throws and is logged below.
+			int len = clientSocket.Receive(receiveBuffer);
+			byte[] tmpBuff = new byte[len];
+			Buffer.BlockCopy(receiveBuffer, 0, tmpBuff, 0, len);
+
+			message = Encoding.UTF8.GetString(tmpBuff, 0, tmpBuff.Length);
+            
+            string[] msglist = SplitMessages(message);
+
+			// Keeps text up to the first '}', so only the first JSON state in the packet is
+			// parsed.
+			message = message.Substring(0,message.IndexOf("}")+1);
+
+			Debug.Log(message);
+
+			MatchState[] mList = JsonHelper.getJsonArray<MatchState>(message);
+			if (mList.Length>0)
+			{
+				// Only player A's fields are copied into gm.
+				gm.curRoundTime = mList[0].currentRoundTime * 1f;
+                gm.p1maxHealth = mList[0].playerAmaxHealth;
+                gm.p1health = mList[0].playerAhealth;
+			}
+
+			foreach (string s in msglist)
+			{
+				string tmpstring = s;
+				Debug.Log(tmpstring);
+				// After EXIT the acknowledgement is sent, heartbeats stop, and Update returns
+				// early from then on.
+				if (tmpstring.StartsWith("EXIT::"))
+				{
+					this.connected = false;
+					this.SendData("EXIT::player@mail.example::OK>");
+				}
+
+			}
+			if (connected)
+			{
+				SendData("INFO::player@mail.example::I AM ALIVE>");
+
+			}
+
+            
+        }
+        catch (Exception ex)
+        {
+            Debug.Log("ERROR 1:" + ex.Message);
+			Debug.Log(message);
+
+        }
+    }
+	private void SetupClient()
+	{
+		Debug.Log("CLIENT STARTED");
+		this.clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+		Connect();
+
+	}
+	private void Connect()
+	{
+		try
+		{
+            this.clientSocket.Connect(new IPEndPoint(IPAddress.Parse(this.hostserver), this.hostport));
+            // Set after Connect, so it does not bound the connect call itself.
+            this.clientSocket.ReceiveTimeout = 300;
+            // Stays false if Connect throws. Update then only logs, and nothing reconnects.
+            this.connected = true;
+
+			this.SendData("MATCH::player@mail.example::MATCH>");
+
+        }
+        catch (SocketException error)
+		{
+			Debug.Log(error.Message);
+
+		}
+	}
+
+	private void SendData(string msg)
+	{
+		Byte[] bytesSent = GetResponse(msg);
+		this.clientSocket.Send(bytesSent);
+	}
+
+	/// <summary>
+	/// ASCII encoding turns any non-ASCII character into '?'.
+	/// </summary>
+	public byte[] GetResponse(string s)
+	{
+        ASCIIEncoding encoding = new ASCIIEncoding();
+        return encoding.GetBytes(s);
+    }
+
+}
