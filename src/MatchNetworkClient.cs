@@ -53,19 +53,21 @@ public class MatchNetworkClient : MonoBehaviour
             
             string[] msglist = SplitMessages(message);
 
-			// Keeps text up to the first '}', so only the first JSON state in the packet is
-			// parsed.
-			message = message.Substring(0,message.IndexOf("}")+1);
+			// Keeps text up to the first ']', the end of the first JSON array, so only the first
+			// state in the packet is parsed.
+			message = message.Substring(0,message.IndexOf("]")+1);
 
 			Debug.Log(message);
 
 			MatchState[] mList = JsonHelper.getJsonArray<MatchState>(message);
 			if (mList.Length>0)
 			{
-				// Only player A's fields are copied into gm.
+				// Both players' fields are copied into gm.
 				gm.curRoundTime = mList[0].currentRoundTime * 1f;
                 gm.p1maxHealth = mList[0].playerAmaxHealth;
                 gm.p1health = mList[0].playerAhealth;
+                gm.p2maxHealth = mList[0].playerBmaxHealth;
+                gm.p2health = mList[0].playerBhealth;
 			}
 
 			foreach (string s in msglist)

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Draws the round timer and health bars. MatchNetworkClient overwrites curRoundTime and player 1
-/// health.
+/// Draws the round timer and health bars. MatchNetworkClient overwrites curRoundTime and both
+/// players' health.
 /// </summary>
 public class MyGameManager : MonoBehaviour {
     //extra vars
