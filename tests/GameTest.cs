@@ -107,7 +107,7 @@ public abstract class GameTest : IDisposable
 		Select();
 	}
 
-	// Clicks Select and runs frames until the next scene is built.
+	// Clicks Select and runs frames until the next scene has run its first frame.
 	protected static void Select()
 	{
 		string from = Scene;
@@ -116,6 +116,7 @@ public abstract class GameTest : IDisposable
 		{
 			Engine.Frame();
 		}
+		Engine.Frame();
 	}
 
 	protected void StartRace(int mode)

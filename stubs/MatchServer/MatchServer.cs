@@ -67,7 +67,7 @@ public class MatchServer
 					{
 						return;
 					}
-					string reply = "[" + JsonSerializer.Serialize(State(state)) + "]>";
+					string reply = "[" + JsonSerializer.Serialize(State(state), new JsonSerializerOptions { IncludeFields = true }) + "]>";
 					if (++state == states)
 					{
 						reply += "EXIT::server@mail.example::MATCH OVER>";
@@ -80,8 +80,8 @@ public class MatchServer
 	}
 
 	// The round starts at 60 s and loses 5 s a state; player A loses 8 health and player B 11.
-	public static object State(int i)
+	public static MatchState State(int i)
 	{
-		return new { currentRoundTime = 60 - 5 * i, playerAmaxHealth = 100, playerAhealth = 100 - 8 * i, playerBmaxHealth = 100, playerBhealth = 100 - 11 * i };
+		return new MatchState { currentRoundTime = 60 - 5 * i, playerAmaxHealth = 100, playerAhealth = 100 - 8 * i, playerBmaxHealth = 100, playerBhealth = 100 - 11 * i };
 	}
 }
