@@ -184,7 +184,7 @@ public static class Scenes
 		close.doOpen = doOpen;
 	}
 
-	// The runner starts at x = -1 and runs along +x: the start line at 0, the goal 100 on.
+	// The runner starts on the start line at x = -1 and runs along +x to the goal 100 on.
 	static void Race()
 	{
 		LevelStart level = Add<LevelStart>("LevelStart");
@@ -196,9 +196,9 @@ public static class Scenes
 		level.energySlider = Slider("EnergySlider");
 		level.velocityText = Label("Velocity");
 		level.racetimeText = Label("RaceTime");
-		Trigger("RaceStart", 0f, 0.2f);
+		Trigger("RaceStart", -1f, 0.2f);
 		Trigger("JumpTrigger", 50f, 2f);
-		Trigger("RaceGoal", 100f, 0.2f);
+		Trigger("RaceGoal", 99f, 0.2f);
 		Make("Laser", null, 70f, 0.2f, -5f).AddComponent<LaserBeam>();
 		PausedScript pause = Add<PausedScript>("Pause");
 		pause.gameObject.AddComponent<Button>().onClick.AddListener(pause.PauseClick);
