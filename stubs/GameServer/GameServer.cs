@@ -70,14 +70,14 @@ public class GameServer
 
 	string Answer(NameValueCollection form)
 	{
-		string action = form["action"];
-		if (!players.TryGetValue(form["fbid"] ?? string.Empty, out Player me))
+		string fbid = form["fbid"] ?? string.Empty;
+		if (!players.TryGetValue(fbid, out Player me))
 		{
 			// A player not seen before is stored with the name sent.
-			me = new Player { fbid = form["fbid"], displayname = form["displayname"] };
-			players[me.fbid ?? string.Empty] = me;
+			me = new Player { fbid = fbid, displayname = form["displayname"] };
+			players[fbid] = me;
 		}
-		switch (action)
+		switch (form["action"])
 		{
 		case "LOADPROFILE":
 			return me.displayname;

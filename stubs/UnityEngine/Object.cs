@@ -43,17 +43,23 @@ namespace UnityEngine
 			{
 				if (pair.Key is Component && !(pair.Key is Transform))
 				{
-					for (Type t = pair.Key.GetType(); t != typeof(Component); t = t.BaseType)
-					{
-						foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						{
-							f.SetValue(pair.Value, Remap(f.GetValue(pair.Key), map));
-						}
-					}
+					CopyFields(pair.Key, pair.Value, map);
 				}
 			}
 			Engine.Awaken();
 			return (T)map[original];
+		}
+
+		// The fields that the component's own classes declare, below Component.
+		static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
+		{
+			for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					f.SetValue(to, Remap(f.GetValue(from), map));
+				}
+			}
 		}
 
 		static GameObject Clone(GameObject source, Dictionary<Object, Object> map)

@@ -87,6 +87,7 @@ namespace UnityEngine
 				if (!touching.Contains((a, b)))
 				{
 					Tell(a, b, "OnTriggerEnter");
+					Tell(b, a, "OnTriggerEnter");
 				}
 			}
 			foreach ((Collider a, Collider b) in touching)
@@ -94,25 +95,20 @@ namespace UnityEngine
 				if (!now.Contains((a, b)) && a && b)
 				{
 					Tell(a, b, "OnTriggerExit");
+					Tell(b, a, "OnTriggerExit");
 				}
 			}
 			touching = now;
 		}
 
-		static void Tell(Collider a, Collider b, string message)
+		// Sends the message to every script on the collider's object.
+		static void Tell(Collider to, Collider other, string message)
 		{
-			foreach (Component c in a.gameObject.components.ToArray())
+			foreach (Component c in to.gameObject.components.ToArray())
 			{
 				if (c is MonoBehaviour)
 				{
-					Engine.Send(c, message, b);
-				}
-			}
-			foreach (Component c in b.gameObject.components.ToArray())
-			{
-				if (c is MonoBehaviour)
-				{
-					Engine.Send(c, message, a);
+					Engine.Send(c, message, other);
 				}
 			}
 		}
