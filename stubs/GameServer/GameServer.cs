@@ -1,5 +1,6 @@
 // Stand-in for the game's score server: an HTTP server on 127.0.0.1 that reads the form NetworkClient
 // posts, keeps profiles, friends and scores in memory, and answers each action from them.
+using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
@@ -64,6 +65,10 @@ public class GameServer
 			}
 		}
 		catch (HttpListenerException)
+		{
+		}
+		// Stopped before the wait began.
+		catch (InvalidOperationException)
 		{
 		}
 	}

@@ -1,6 +1,7 @@
 // Stand-in for the match server: a TCP server on 127.0.0.1 that plays a short match with each client.
 // After the client's MATCH it answers every message with the next state, the round time counting
 // down and both players' health falling, and ends with the last state and EXIT in one write.
+using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
@@ -40,6 +41,10 @@ public class MatchServer
 			}
 		}
 		catch (SocketException)
+		{
+		}
+		// Stopped before the wait began.
+		catch (InvalidOperationException)
 		{
 		}
 	}
