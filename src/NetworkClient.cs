@@ -82,6 +82,7 @@ public class NetworkClient : MonoBehaviour {
 			FacebookManager.Instance().SaveProfile();
 			
 		}
+		mywebrequest.Dispose();
 	}
 
 	private IEnumerator SaveProfile()
@@ -109,6 +110,7 @@ public class NetworkClient : MonoBehaviour {
 		} else {
 			Debug.Log("web: " + mywebrequest.downloadHandler.text);
 		}
+		mywebrequest.Dispose();
 	}
 
 
@@ -138,6 +140,7 @@ public class NetworkClient : MonoBehaviour {
 		} else {
 			Debug.Log("savefriends: " + mywebrequest.downloadHandler.text);
 		}
+		mywebrequest.Dispose();
 	}
 
 	private IEnumerator OwnScore()  {
@@ -169,6 +172,7 @@ public class NetworkClient : MonoBehaviour {
 			FacebookManager.Instance().SubScore2Text.text= dict["subscore2"].ToString();
 			FacebookManager.Instance().SubScore3Text.text= dict["subscore3"].ToString();
 		}
+		mywebrequest.Dispose();
 	}
 
 	private IEnumerator FriendScore()  {
@@ -198,6 +202,7 @@ public class NetworkClient : MonoBehaviour {
 			FacebookManager.Instance().GetFriendsPlayingThisGame();
 			
 		}
+		mywebrequest.Dispose();
 	}
 
 	private IEnumerator GlobalScore()  {
@@ -227,6 +232,7 @@ public class NetworkClient : MonoBehaviour {
 			FacebookManager.Instance().GetGlobalPlayingThisGame();
 			
 		}
+		mywebrequest.Dispose();
 	}
 
 	private IEnumerator PostScore()
@@ -256,6 +262,7 @@ public class NetworkClient : MonoBehaviour {
 		} else {
 			Debug.Log("PostScore: " + mywebrequest.downloadHandler.text);
 		}
+		mywebrequest.Dispose();
 	}
 
 }

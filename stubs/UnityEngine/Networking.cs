@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Networking, handing on to HttpClient. SendWebRequest carries out the
 // exchange before it returns, so the operation that a coroutine yields is already done.
+using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
@@ -37,7 +38,7 @@ namespace UnityEngine.Networking
 	{
 	}
 
-	public class UnityWebRequest
+	public class UnityWebRequest : IDisposable
 	{
 		static HttpClient client = new HttpClient();
 		string url;
@@ -106,6 +107,11 @@ namespace UnityEngine.Networking
 				error = e.Message;
 			}
 			return new UnityWebRequestAsyncOperation { isDone = true };
+		}
+
+		public void Dispose()
+		{
+			form?.Dispose();
 		}
 	}
 }
