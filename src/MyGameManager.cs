@@ -66,9 +66,9 @@ public class MyGameManager : MonoBehaviour {
     }
     void CalculateGUITime()
     {
-        minutes   = (int)curRoundTime / 60;
+        minutes   = (int)Mathf.Ceil(curRoundTime) / 60;
            
-        // Seconds round up, e.g. 75.4 gives 1 minute and 16 seconds.
+        // Seconds round up, e.g. 75.4 gives 1 minute and 16 seconds, and 59.5 gives 1 minute and 0.
         seconds   = (int)Mathf.Ceil( (float)curRoundTime - ((float)minutes * 60.0f) );
 
 
