@@ -112,6 +112,8 @@ public class LevelStart : MonoBehaviour {
 						{
 							if (PlayerScore.AdsStarted && PlayerScore.interstitial.IsLoaded())
 							{
+								// Shown once; HandleOnAdClosed ends the level when it closes.
+								prizeFinished = false;
 								PlayerScore.interstitial.OnAdClosed += HandleOnAdClosed;
 								PlayerScore.interstitial.Show();
 							} else
