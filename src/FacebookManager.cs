@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Facebook.Unity;
@@ -71,7 +72,7 @@ public class FacebookManager : MonoBehaviour
         discPanel.SetActive(false);
 
         // The first tap initialises the SDK and continues into login through InitCallback. Later
-        // taps only call ActivateApp and start no new login.
+        // taps, after a cancelled or failed login, call ActivateApp and ask for the login again.
         loginBttn.onClick.AddListener(() => {
             if (!FB.IsInitialized)
             {
@@ -80,6 +81,7 @@ public class FacebookManager : MonoBehaviour
             else
             {
                 FB.ActivateApp();
+                FB.LogInWithReadPermissions (this.perms, AuthCallback);
             }
         });
 
@@ -159,9 +161,15 @@ public class FacebookManager : MonoBehaviour
         string query = "/me";
         FB.API(query, HttpMethod.GET, delegate (IGraphResult result) {
 
+            if (result.Error != null)
+            {
+                Debug.Log("FB.API result = null");
+                return;
+            }
+
             Debug.Log("PROFILE RAWDATA:"+result.RawResult);
-            // Expects a JSON object with a "name" key. Any other reply throws inside this callback
-            // before the scene load.
+            // A failed request stops above, and the login can be tapped again. Any reply that is not
+            // a JSON object with a "name" key throws inside this callback before the scene load.
             Dictionary<string, object> jsonDict = (Dictionary<string, object>)Json.Deserialize(result.RawResult);
 
             // Replaces displayName outright, so the random suffix added in AuthCallback does not
@@ -212,12 +220,12 @@ public class FacebookManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Sends one Graph request per entry in friendscorers only. Each entry's sprite is filled
-    /// later, in whatever order the replies arrive.
+    /// Sends one Graph request per entry of the board given. Each entry's sprite is filled later,
+    /// in whatever order the replies arrive.
     /// </summary>
-    public void LoadFacebookProfilePICS()
+    public void LoadFacebookProfilePICS(List<ScoreItem> scorers)
     {
-        foreach (ScoreItem sc in friendscorers)
+        foreach (ScoreItem sc in scorers)
         {
 
             FB.API("/" + sc.fbId + "/picture?type=square&height=128&width=128", Facebook.Unity.HttpMethod.GET
@@ -265,9 +273,9 @@ public class FacebookManager : MonoBehaviour
             string rank = index.ToString();
             string score = ((Dictionary<string, System.Object>)fff)["score"].ToString();
 
-            // besttime must parse as a decimal in the current culture, or decimal.Parse throws. It
-            // is rounded to two places, e.g. "12.3456" becomes "12.35".
-            string besttimeText = Math.Round(decimal.Parse(((Dictionary<string, System.Object>)fff)["besttime"].ToString()),2).ToString();
+            // The server writes besttime with a dot, whatever the device's culture, or decimal.Parse
+            // throws. It is rounded to two places, e.g. "12.3456" becomes "12.35".
+            string besttimeText = Math.Round(decimal.Parse(((Dictionary<string, System.Object>)fff)["besttime"].ToString(), CultureInfo.InvariantCulture),2).ToString();
             ScoreItem SI = new ScoreItem();
             SI.spritepf = new Sprite();
             SI.fbId = fbId;
@@ -292,7 +300,7 @@ public class FacebookManager : MonoBehaviour
             leaderboardUI.SetData(globalscorers);
 
 
-            LoadFacebookProfilePICS();
+            LoadFacebookProfilePICS(globalscorers);
         }
 
     }
@@ -304,6 +312,12 @@ public class FacebookManager : MonoBehaviour
     {
         string query = "/me/friends";
         FB.API(query, HttpMethod.GET, delegate (IGraphResult result) {
+
+            if (result.Error != null)
+            {
+                Debug.Log("FB.API result = null");
+                return;
+            }
 
             Debug.Log("RAWDATA:" + result.RawResult);
 
@@ -372,7 +386,7 @@ public class FacebookManager : MonoBehaviour
 
                 leaderboardUI.SetData(friendscorers);
 
-                LoadFacebookProfilePICS();
+                LoadFacebookProfilePICS(friendscorers);
             }
         }, default(Dictionary<string, string>));
     }
@@ -384,6 +398,12 @@ public class FacebookManager : MonoBehaviour
     {
         string query = "/me/friends";
         FB.API(query, HttpMethod.GET, delegate (IGraphResult result) {
+
+            if (result.Error != null)
+            {
+                Debug.Log("FB.API result = null");
+                return;
+            }
 
             Dictionary<string, object> jsonDict = (Dictionary<string, object>)Json.Deserialize(result.RawResult);
             List<System.Object> friends = (List<System.Object>)jsonDict["data"];
@@ -551,7 +571,7 @@ public class FacebookManager : MonoBehaviour
         nc.subscore1 = PlayerScore.totalGoldCups.ToString();
         nc.subscore2 = PlayerScore.totalSilverCups.ToString();
         nc.subscore3 = PlayerScore.totalBronzeCups.ToString();
-        nc.besttime = PlayerScore.GetUserBestTime().ToString();
+        nc.besttime = PlayerScore.GetUserBestTime().ToString(CultureInfo.InvariantCulture);
 
         nc.PostAction("POSTSCORE");
     }

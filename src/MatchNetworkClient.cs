@@ -46,6 +46,8 @@ public class MatchNetworkClient : MonoBehaviour
         {
 			// Blocks for up to the 300 ms ReceiveTimeout. A timeout throws and is logged below.
 			int len = clientSocket.Receive(receiveBuffer);
+			// Zero bytes means the server closed the connection.
+			if (len == 0) this.connected = false;
 			byte[] tmpBuff = new byte[len];
 			Buffer.BlockCopy(receiveBuffer, 0, tmpBuff, 0, len);
 
@@ -54,12 +56,13 @@ public class MatchNetworkClient : MonoBehaviour
             string[] msglist = SplitMessages(message);
 
 			// Keeps text up to the first ']', the end of the first JSON array, so only the first
-			// state in the packet is parsed.
+			// state in the packet is parsed. A packet with no state, such as a lone EXIT, leaves
+			// nothing to parse.
 			message = message.Substring(0,message.IndexOf("]")+1);
 
 			Debug.Log(message);
 
-			MatchState[] mList = JsonHelper.getJsonArray<MatchState>(message);
+			MatchState[] mList = message.Length > 0 ? JsonHelper.getJsonArray<MatchState>(message) : new MatchState[0];
 			if (mList.Length>0)
 			{
 				// Both players' fields are copied into gm.
@@ -74,12 +77,13 @@ public class MatchNetworkClient : MonoBehaviour
 			{
 				string tmpstring = s;
 				Debug.Log(tmpstring);
-				// After EXIT the acknowledgement is sent, heartbeats stop, and Update returns
-				// early from then on.
+				// After EXIT the acknowledgement is sent, the socket closed, heartbeats stop, and
+				// Update returns early from then on.
 				if (tmpstring.StartsWith("EXIT::"))
 				{
 					this.connected = false;
 					this.SendData("EXIT::player@mail.example::OK>");
+					this.clientSocket.Close();
 				}
 
 			}
@@ -98,6 +102,10 @@ public class MatchNetworkClient : MonoBehaviour
 
         }
     }
+	void OnDestroy()
+	{
+		this.clientSocket.Close();
+	}
 	private void SetupClient()
 	{
 		Debug.Log("CLIENT STARTED");

@@ -1,6 +1,8 @@
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Facebook.Unity;
+using ReuseScroller;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -19,12 +21,16 @@ public class SceneTests : GameTest
 	}
 
 	[Fact]
-	public void ACancelledLoginStaysOnTheLoginScreen()
+	public void ACancelledLoginStaysOnTheLoginScreenAndTheNextTapLogsIn()
 	{
+		Account ana = FB.account;
 		FB.account = null;
 		Login();
 		Assert.Contains("User cancelled login", log.ToString());
 		Assert.Equal("Login", Scene);
+		FB.account = ana;
+		Run("click Login", "wait 0.1");
+		Assert.Equal("ModeSelection", Scene);
 	}
 
 	[Fact]
@@ -126,6 +132,7 @@ public class SceneTests : GameTest
 	[Fact]
 	public void ATappingRaceEndsWithACupCoinsABestTimeAPostedScoreAnAdAndTheRunners()
 	{
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		StartRace(0);
 		bool adClosed = false;
 		PlayerScore.interstitial.OnAdClosed += (sender, e) => adClosed = true;
@@ -139,7 +146,7 @@ public class SceneTests : GameTest
 		Assert.NotEqual(y, cup.position.y);
 		Assert.Equal(1003, PlayerScore.totalCoins);
 		Assert.Equal(bot.raceTime, PlayerScore.GetPlayerBestTime(0));
-		Assert.Contains("\"besttime\":\"" + bot.raceTime + "\"", Ask("action", "OWNSCORE", "fbid", "1001"));
+		Assert.Contains("\"besttime\":\"" + bot.raceTime.ToString(CultureInfo.InvariantCulture) + "\"", Ask("action", "OWNSCORE", "fbid", "1001"));
 		Run("wait 8");
 		Assert.True(adClosed);
 		Assert.Equal("CharacterSelectionScreen", Scene);
@@ -198,6 +205,7 @@ public class SceneTests : GameTest
 	[Fact]
 	public void TheLeaderboardRanksByBestTimeAndTheFriendsBoardShowsZerosForAFriendWithNone()
 	{
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Ask("action", "POSTSCORE", "fbid", "2002", "displayname", "Ben", "subscore1", "2", "subscore2", "0", "subscore3", "1", "besttime", "31.5");
 		Ask("action", "POSTSCORE", "fbid", "4004", "displayname", "Dan", "subscore1", "3", "subscore2", "0", "subscore3", "0", "besttime", "24.25");
 		Ask("action", "POSTSCORE", "fbid", "1001", "displayname", "Ana", "subscore1", "1", "subscore2", "1", "subscore3", "0", "besttime", "27.8");
@@ -206,7 +214,8 @@ public class SceneTests : GameTest
 		Assert.Equal("27.8", Find<Text>("MyBestTime").text);
 		Assert.Equal("1", Find<Text>("MyGoldCups").text);
 		Assert.NotNull(Find<Image>("MyPicture").sprite);
-		Assert.Equal(new[] { "1 Dan 3 24.25", "2 Ana 1 27.8", "3 Ben 2 31.5" }, Rows());
+		Assert.Equal(new[] { "1 Dan 3 24,25", "2 Ana 1 27,8", "3 Ben 2 31,5" }, Rows());
+		Assert.All(Find<ExampleController>("LeaderboardPanel").CellData, item => Assert.NotNull(item.spritepf.texture));
 		Run("click Friends", "wait 0.1");
 		Assert.Equal(new[] { "0 Ben 2 31.5", "0 Cleo 0 0" }, Rows());
 		Assert.NotNull(All<ScoreCell>()[0].profileImg.sprite);
@@ -237,9 +246,9 @@ public class SceneTests : GameTest
 		Assert.False(Find<MatchNetworkClient>("MatchClient").connected);
 		Assert.Equal("20", Find<Text>("Seconds").text);
 		Assert.Equal(30f * 12 / 100, GUI.drawn[1].Item1.width, 3);
-		Assert.True(SpinWait.SpinUntil(() => matchServer.received.Count == matchServer.states + 1, 2000));
+		Assert.True(SpinWait.SpinUntil(() => matchServer.received.Count == matchServer.states + 2, 2000));
 		Assert.Equal("EXIT::player@mail.example::OK", matchServer.received.Last());
-		Assert.Equal(matchServer.states - 1, matchServer.received.Count(m => m.StartsWith("INFO::")));
+		Assert.Equal(matchServer.states, matchServer.received.Count(m => m.StartsWith("INFO::")));
 	}
 
 	[Fact]

@@ -1,6 +1,6 @@
 // Stand-in for the match server: a TCP server on 127.0.0.1 that plays a short match with each client.
 // After the client's MATCH it answers every message with the next state, the round time counting
-// down and both players' health falling, and ends with the last state and EXIT in one write.
+// down and both players' health falling, and answers the message after the last state with EXIT.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -72,11 +72,7 @@ public class MatchServer
 					{
 						return;
 					}
-					string reply = "[" + JsonSerializer.Serialize(State(state), new JsonSerializerOptions { IncludeFields = true }) + "]>";
-					if (++state == states)
-					{
-						reply += "EXIT::server@mail.example::MATCH OVER>";
-					}
+					string reply = state < states ? "[" + JsonSerializer.Serialize(State(state++), new JsonSerializerOptions { IncludeFields = true }) + "]>" : "EXIT::server@mail.example::MATCH OVER>";
 					byte[] bytes = Encoding.ASCII.GetBytes(reply);
 					stream.Write(bytes, 0, bytes.Length);
 				}

@@ -1,6 +1,6 @@
 // Stand-in for the engine's player loop: Time, Input and coroutines, and the frame driver that the
-// example and the tests run. Unity's messages (Awake, Start, FixedUpdate, Update, LateUpdate, OnGUI)
-// are called by name, private or not.
+// example and the tests run. Unity's messages (Awake, Start, FixedUpdate, Update, LateUpdate, OnGUI,
+// and OnDestroy from Destroy) are called by name, private or not.
 using System;
 using System.Collections;
 using System.Collections.Generic;

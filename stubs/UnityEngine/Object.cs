@@ -116,6 +116,10 @@ namespace UnityEngine
 				}
 				foreach (Component c in go.components)
 				{
+					if (c is MonoBehaviour b && b.awake && !b.destroyed)
+					{
+						Engine.Send(b, "OnDestroy");
+					}
 					c.destroyed = true;
 				}
 				go.transform.parent?.children.Remove(go.transform);
