@@ -86,7 +86,7 @@ public class CharacterSelection : MonoBehaviour
 
 		for (var i = 0; i < characters.Length; i++)
 		{
-			GameObject go = (GameObject)Instantiate(characters[i], new Vector3(-i * characterSeparation, 0.5f, 0), characters[i].transform.rotation);
+			GameObject go = Instantiate(characters[i], new Vector3(-i * characterSeparation, 0.5f, 0), characters[i].transform.rotation);
 			go.GetComponent<Rigidbody>().useGravity = false;
 			go.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeAll;
 			if (!go.GetComponent<BotControlScript>().purchased) {

@@ -37,7 +37,7 @@ public class LevelStart : MonoBehaviour {
 		playerIndex = PlayerScore.currentPlayer;
 
 		// The 90° yaw makes the runner face +X, the direction of the race.
-		player = (GameObject)Instantiate (playerprefabs [playerIndex], new Vector3 (StartPosition, 0f, 0f), Quaternion.Euler (0, 90, 0));
+		player = Instantiate (playerprefabs [playerIndex], new Vector3 (StartPosition, 0f, 0f), Quaternion.Euler (0, 90, 0));
 		player.transform.localScale = new Vector3 (PlayerScale, PlayerScale, PlayerScale);
 
 		bcs = player.GetComponent<BotControlScript> ();

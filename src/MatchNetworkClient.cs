@@ -66,7 +66,7 @@ public class MatchNetworkClient : MonoBehaviour
 			if (mList.Length>0)
 			{
 				// Both players' fields are copied into gm.
-				gm.curRoundTime = mList[0].currentRoundTime * 1f;
+				gm.curRoundTime = mList[0].currentRoundTime;
                 gm.p1maxHealth = mList[0].playerAmaxHealth;
                 gm.p1health = mList[0].playerAhealth;
                 gm.p2maxHealth = mList[0].playerBmaxHealth;

@@ -33,7 +33,7 @@ public class ModeSelection : MonoBehaviour
 
 		for (var i = 0; i < modes.Length; i++)
 		{
-			GameObject go = (GameObject)Instantiate(modes[i], new Vector3(0.6f-i * itemsSeparation, 1.3f, 0), modes[i].transform.rotation);
+			GameObject go = Instantiate(modes[i], new Vector3(0.6f-i * itemsSeparation, 1.3f, 0), modes[i].transform.rotation);
 			selectModes[i] = go;
 		}
 		

@@ -69,7 +69,7 @@ public class MyGameManager : MonoBehaviour {
         minutes   = (int)Mathf.Ceil(curRoundTime) / 60;
            
         // Seconds round up, e.g. 75.4 gives 1 minute and 16 seconds, and 59.5 gives 1 minute and 0.
-        seconds   = (int)Mathf.Ceil( (float)curRoundTime - ((float)minutes * 60.0f) );
+        seconds   = (int)Mathf.Ceil( curRoundTime - (minutes * 60.0f) );
 
 
         // Below 30 s the green channel fades toward 0, e.g. 15 s gives (1, 0.5, 0), shifting from
@@ -100,8 +100,8 @@ public class MyGameManager : MonoBehaviour {
         {
             // Player 1's width is negative, so the bar extends left of p1hX, e.g. 5/10 health of
             // 30 gives -15.
-            GUI.DrawTexture(new Rect(p1hX, p1hY, (float)p1health / (float)p1maxHealth *(float)p1barLenght*-1, p1barHeight), healthTexture);
-            GUI.DrawTexture(new Rect(p2hX, p2hY, (float)p2health / (float)p2maxHealth * p2barLenght, p2barHeight), healthTexture);
+            GUI.DrawTexture(new Rect(p1hX, p1hY, (float)p1health / p1maxHealth *p1barLenght*-1, p1barHeight), healthTexture);
+            GUI.DrawTexture(new Rect(p2hX, p2hY, (float)p2health / p2maxHealth * p2barLenght, p2barHeight), healthTexture);
         }
     }
 }

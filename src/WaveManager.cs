@@ -61,7 +61,7 @@ public class WaveManager : MonoBehaviour {
 			nextBoxSize = Random.Range (minBoxSize, maxBoxSize);
 			// Boxes spawn 20 units above the player at a random x between -7 and 7, so they fall
 			// into view.
-			GameObject nextBox = (GameObject)Instantiate(cubepf, new Vector3(lastPosition, player.position.y + 20, 0), Quaternion.identity);
+			GameObject nextBox = Instantiate(cubepf, new Vector3(lastPosition, player.position.y + 20, 0), Quaternion.identity);
 			nextBox.transform.localScale = new Vector3(nextBoxSize, nextBoxSize, 1f);
 			// CubeFall needs the player reference, which the prefab cannot keep across scenes.
 			nextBox.GetComponent<CubeFall>().player = this.player;
