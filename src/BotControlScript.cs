@@ -267,9 +267,8 @@ public class BotControlScript : MonoBehaviour
 
        
             float moveDirection = 0f;
-            float han = currentSpeed;
 
-            anim.SetFloat("Speed", han);
+            anim.SetFloat("Speed", currentSpeed);
             anim.SetFloat("Direction", moveDirection);
 
             // At zero speed the animator keeps playing at animSpeed instead of freezing.
@@ -381,9 +380,8 @@ public class BotControlScript : MonoBehaviour
         }
 
             float moveDirection = 0f;
-            float han = currentSpeed;
 
-            anim.SetFloat("Speed", han);
+            anim.SetFloat("Speed", currentSpeed);
             anim.SetFloat("Direction", moveDirection);
 
             if (currentSpeed <= 0)

@@ -153,7 +153,6 @@ public class CharacterSelection : MonoBehaviour
 		cameraTargetPos = new Vector3(curCharacterIndex * characterSeparation * -1, 1.2f, 15f);
 		BotControlScript botControl = selectCharacters[curCharacterIndex].GetComponent<BotControlScript>();
 		botControl.UpdateStats();
-		bool isCharacterPurchase = false;
 		if (botControl)
 		{
 			characterNameText.text = botControl.characterName;
@@ -164,9 +163,7 @@ public class CharacterSelection : MonoBehaviour
 			}
 
 
-			isCharacterPurchase = botControl.purchased;
-
-			if (isCharacterPurchase)
+			if (botControl.purchased)
 			{
 				lockImage.enabled = false;
 				costImage.SetActive(false);
@@ -218,8 +215,7 @@ public class CharacterSelection : MonoBehaviour
 	public void SelectCharacter()
 	{
 		BotControlScript botControl = selectCharacters[curCharacterIndex].GetComponent<BotControlScript>();
-		bool isCharacterPurchase = botControl.purchased;
-		if (!isCharacterPurchase) {
+		if (!botControl.purchased) {
 			return;
 		}
 		playerSelected = true;
@@ -277,8 +273,7 @@ public class CharacterSelection : MonoBehaviour
 	public void BuyClick()
 	{
 		BotControlScript botControl = selectCharacters[curCharacterIndex].GetComponent<BotControlScript>();
-		bool isCharacterPurchase = botControl.purchased;
-		if (isCharacterPurchase)
+		if (botControl.purchased)
 		{
 			PurchaseUpgrade();
 		}
@@ -305,8 +300,7 @@ public class CharacterSelection : MonoBehaviour
 	public void PurchaseCharacter()
 	{
 		BotControlScript botControl = selectCharacters[curCharacterIndex].GetComponent<BotControlScript>();
-		bool isCharacterPurchase = botControl.purchased;
-		if (isCharacterPurchase)
+		if (botControl.purchased)
 		{
 			return;
 		}

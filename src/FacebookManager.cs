@@ -249,8 +249,6 @@ public class FacebookManager : MonoBehaviour
     /// </summary>
     public void GetGlobalPlayingThisGame()
     {
-        string lists = string.Empty;
-
         globalscorers.Clear();
 
 
@@ -323,8 +321,6 @@ public class FacebookManager : MonoBehaviour
 
             Dictionary<string, object> jsonDict = (Dictionary<string, object>)Json.Deserialize(result.RawResult);
             List<System.Object> friends = (List<System.Object>)jsonDict["data"];
-            string lists = string.Empty;
-
             friendscorers.Clear();
 
 

@@ -28,8 +28,7 @@ public class MatchNetworkClient : MonoBehaviour
 
 	private string[] SplitMessages(string msg)
 	{
-		string[] splitmsg = msg.Split(new string[] { ">" }, StringSplitOptions.RemoveEmptyEntries);
-        return splitmsg;
+		return msg.Split(new string[] { ">" }, StringSplitOptions.RemoveEmptyEntries);
 
 	}
 	// Update is called once per frame
@@ -75,11 +74,10 @@ public class MatchNetworkClient : MonoBehaviour
 
 			foreach (string s in msglist)
 			{
-				string tmpstring = s;
-				Debug.Log(tmpstring);
+				Debug.Log(s);
 				// After EXIT the acknowledgement is sent, the socket closed, heartbeats stop, and
 				// Update returns early from then on.
-				if (tmpstring.StartsWith("EXIT::"))
+				if (s.StartsWith("EXIT::"))
 				{
 					this.connected = false;
 					this.SendData("EXIT::player@mail.example::OK>");

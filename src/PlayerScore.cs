@@ -154,9 +154,7 @@ public static class PlayerScore {
 
 	public static bool CheckPurchase(int i)
 	{
-		int purchaseKey = 0;
-
-		purchaseKey = PlayerPrefs.GetInt("BuyPlayer" + (i+1));
+		int purchaseKey = PlayerPrefs.GetInt("BuyPlayer" + (i+1));
 			
 		// A missing key reads as 0, so the character counts as not bought.
 		return purchaseKey > 0;
