@@ -315,9 +315,9 @@ public class CharacterSelection : MonoBehaviour
 		}
 	}
 
-	public IEnumerator WaitSeconds (float s1)
+	public IEnumerator WaitSeconds (float seconds)
 	{
-		yield return new WaitForSeconds(s1);
+		yield return new WaitForSeconds(seconds);
 		
 		PlayerScore.currentPlayer = curCharacterIndex;
 		SceneManager.LoadScene(SceneName);

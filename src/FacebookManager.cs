@@ -256,24 +256,24 @@ public class FacebookManager : MonoBehaviour
         List<System.Object> players = (List<System.Object>)jsonDict["data"];
         int index = 0;
 
-        foreach (System.Object fff in players)
+        foreach (System.Object player in players)
         {
             // Incremented before use, so the first row gets rank 1.
             index++;
 
-            string fbId = ((Dictionary<string, System.Object>)fff)["fbid"].ToString();
+            string fbId = ((Dictionary<string, System.Object>)player)["fbid"].ToString();
 
-            string displayName = ((Dictionary<string, System.Object>)fff)["displayname"].ToString();
+            string displayName = ((Dictionary<string, System.Object>)player)["displayname"].ToString();
 
-            string subscore1 = ((Dictionary<string, System.Object>)fff)["subscore1"].ToString();
-            string subscore2 = ((Dictionary<string, System.Object>)fff)["subscore2"].ToString();
-            string subscore3 = ((Dictionary<string, System.Object>)fff)["subscore3"].ToString();
+            string subscore1 = ((Dictionary<string, System.Object>)player)["subscore1"].ToString();
+            string subscore2 = ((Dictionary<string, System.Object>)player)["subscore2"].ToString();
+            string subscore3 = ((Dictionary<string, System.Object>)player)["subscore3"].ToString();
             string rank = index.ToString();
-            string score = ((Dictionary<string, System.Object>)fff)["score"].ToString();
+            string score = ((Dictionary<string, System.Object>)player)["score"].ToString();
 
             // The server writes besttime with a dot, whatever the device's culture, or decimal.Parse
             // throws. It is rounded to two places, e.g. "12.3456" becomes "12.35".
-            string besttimeText = Math.Round(decimal.Parse(((Dictionary<string, System.Object>)fff)["besttime"].ToString(), CultureInfo.InvariantCulture),2).ToString();
+            string besttimeText = Math.Round(decimal.Parse(((Dictionary<string, System.Object>)player)["besttime"].ToString(), CultureInfo.InvariantCulture),2).ToString();
             ScoreItem SI = new ScoreItem();
             SI.spritepf = new Sprite();
             SI.fbId = fbId;
@@ -329,15 +329,15 @@ public class FacebookManager : MonoBehaviour
 
             friendListString = string.Empty;
 
-            foreach (System.Object fff in friends)
+            foreach (System.Object friend in friends)
             {
-                string fbId = ((Dictionary<string, System.Object>)fff)["id"].ToString();
+                string fbId = ((Dictionary<string, System.Object>)friend)["id"].ToString();
                 Debug.Log("Found ID:" + fbId);
 
                 // Builds a comma-separated id list with no trailing comma, e.g. "11,22,33".
                 friendListString += string.IsNullOrEmpty(friendListString) ? fbId : ("," + fbId);
 
-                string displayName = ((Dictionary<string, System.Object>)fff)["name"].ToString();
+                string displayName = ((Dictionary<string, System.Object>)friend)["name"].ToString();
 
                 string subscore1 = "0";
                 string subscore2 = "0";
@@ -347,14 +347,14 @@ public class FacebookManager : MonoBehaviour
                 string score = "0";
                 // Scans every score row for each friend. If an fbid appears twice, the later row
                 // wins.
-                foreach (System.Object ppp in players)
+                foreach (System.Object player in players)
                 {
-                    Debug.Log("f score" + ((Dictionary<string, System.Object>)ppp)["fbid"].ToString());
-                    if(((Dictionary<string, System.Object>)ppp)["fbid"].ToString()==fbId){
-                        subscore1 = ((Dictionary<string, System.Object>)ppp)["subscore1"].ToString();
-                        subscore2 = ((Dictionary<string, System.Object>)ppp)["subscore2"].ToString();
-                        subscore3 = ((Dictionary<string, System.Object>)ppp)["subscore3"].ToString();
-                        score = ((Dictionary<string, System.Object>)ppp)["score"].ToString();
+                    Debug.Log("f score" + ((Dictionary<string, System.Object>)player)["fbid"].ToString());
+                    if(((Dictionary<string, System.Object>)player)["fbid"].ToString()==fbId){
+                        subscore1 = ((Dictionary<string, System.Object>)player)["subscore1"].ToString();
+                        subscore2 = ((Dictionary<string, System.Object>)player)["subscore2"].ToString();
+                        subscore3 = ((Dictionary<string, System.Object>)player)["subscore3"].ToString();
+                        score = ((Dictionary<string, System.Object>)player)["score"].ToString();
                     }
                 }
 
@@ -407,10 +407,10 @@ public class FacebookManager : MonoBehaviour
             friendListString = string.Empty;
 
 
-            foreach (System.Object fff in friends)
+            foreach (System.Object friend in friends)
             {
                 //joint the friends fbids
-                string fbId = ((Dictionary<string, System.Object>)fff)["id"].ToString();
+                string fbId = ((Dictionary<string, System.Object>)friend)["id"].ToString();
                 friendListString += string.IsNullOrEmpty(friendListString) ? fbId : ("," + fbId);
             }
 

@@ -92,9 +92,9 @@ public class ModeSelection : MonoBehaviour
 
 	}
 	
-	public IEnumerator WaitSeconds (float s1)
+	public IEnumerator WaitSeconds (float seconds)
 	{
-		yield return new WaitForSeconds(s1);
+		yield return new WaitForSeconds(seconds);
 		PlayerScore.gameMode = selectModes[curModeIndex].GetComponent<GameMode>().ModeId;
 		PlayerScore.UseEnergyMeter = selectModes[curModeIndex].GetComponent<GameMode>().useEnergyMeter;
 		ModeNameText.text = selectModes[curModeIndex].GetComponent<GameMode>().ModeName;
